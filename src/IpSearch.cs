@@ -120,6 +120,8 @@ namespace IpSearch
                         MessageBox.Show("IP Address input Fail!", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                         pic.Visible = false;
                         btn_Refresh.Text = btn_Refresh.Text != "STOP" ? "STOP" : "Refresh";
+                        btn_Exit.Enabled = true;
+                        btn_Update.Enabled = true;
                         return;
                     }
 
@@ -479,11 +481,12 @@ namespace IpSearch
                 BindingSource bs = new BindingSource();
                 bs.DataSource = dic;
 
-                cb_Network.DataSource = bs;
                 // "value" and "key" bind to the KeyValuePair fields, so the list shows adapter
-                // names and SelectedValue gives the matching address.
+                // names and SelectedValue gives the matching address. They are set before the
+                // data source, whose first selection already sets localIp.
                 cb_Network.ValueMember = "value";
                 cb_Network.DisplayMember = "key";
+                cb_Network.DataSource = bs;
 
             }
         }

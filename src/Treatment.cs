@@ -102,15 +102,15 @@ namespace IpSearch
         public static event EventHandler eventHandler2;
 
         /// <summary>
-        /// Sends a discovery query and raises eventHandler2 once per distinct device that replied.
-        /// A null cIP means the limited broadcast address. Any socket or parse failure is
+        /// Sends a discovery query and raises eventHandler once per distinct device that replied.
+        /// A null or empty cIP means the limited broadcast address. Any socket or parse failure is
         /// swallowed, so the caller only sees the devices reported before the failure.
         /// </summary>
         public void TakeIPWithBroadcast(string cIP,int nTime,string localIp)
         {
             UdpClient _ucReceive = new UdpClient();
 
-            IPAddress _boadcast = cIP == null ? IPAddress.Broadcast : IPAddress.Parse(cIP);
+            IPAddress _boadcast = string.IsNullOrEmpty(cIP) ? IPAddress.Broadcast : IPAddress.Parse(cIP);
 
             IPEndPoint _ipepoint = new IPEndPoint(_boadcast, iPort);
             IPEndPoint _localpoint = null;
@@ -269,9 +269,9 @@ namespace IpSearch
                     _terminal.MIP = mip;
                     _terminal.SubnetMask = sipaddress;
                     listTerminal.Add(_terminal);
-                    if (eventHandler2 != null)
+                    if (eventHandler != null)
                     {
-                        eventHandler2(_terminal);
+                        eventHandler(_terminal);
                     }
                 }
                 _ucReceive.Close();
@@ -459,13 +459,12 @@ namespace IpSearch
 
 
         /// <summary>
-        /// The regex dot matches any character and is unanchored, so the split count and the range
-        /// checks do the real validation. Non-numeric parts such as "a.1.1.1" make int.Parse throw
-        /// instead of returning false.
+        /// The anchored regex admits exactly four dot-separated parts of one to three digits, so
+        /// the range checks below only have to keep each part under 256.
         /// </summary>
         public bool IsValidIP(string ip)
         {
-            if (System.Text.RegularExpressions.Regex.IsMatch(ip, @"[0-9]{1,3}.[0-9]{1,3}.[0-9]{1,3}.[0-9]{1,3}"))
+            if (System.Text.RegularExpressions.Regex.IsMatch(ip, @"^[0-9]{1,3}\.[0-9]{1,3}\.[0-9]{1,3}\.[0-9]{1,3}$"))
             {
                 string[] str = ip.Split('.');
                 if (str.Length == 4 || str.Length == 6)

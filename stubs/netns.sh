@@ -1,0 +1,44 @@
+#!/bin/sh
+# Stand-in network for the program and its tests: two network namespaces joined by a veth pair,
+# a PC side (10.77.0.1/24) and a device side that holds the addresses of the devices in
+# DeviceStandIn/devices.txt (all in 10.77.0.0/24) and runs the device stand-in there. IPv6 is
+# off, so each adapter holds one IPv4 address. The given command runs on the PC side, so nothing
+# it sends reaches a real network; both namespaces are removed afterwards.
+# Usage, as root, once stubs/DeviceStandIn is built: stubs/netns.sh COMMAND [ARGUMENT...]
+here=$(cd "$(dirname "$0")" && pwd)
+pc=ipsearch-pc
+dev=ipsearch-dev
+standin=
+
+cleanup() {
+    [ -n "$standin" ] && kill "$standin" 2>/dev/null
+    ip netns del $pc 2>/dev/null
+    ip netns del $dev 2>/dev/null
+    return 0
+}
+cleanup
+trap cleanup EXIT
+set -e
+for ns in $pc $dev; do
+    ip netns add $ns
+    ip netns exec $ns sysctl -qw net.ipv6.conf.all.disable_ipv6=1 net.ipv6.conf.default.disable_ipv6=1
+    ip -n $ns link set lo up
+done
+ip link add veth-pc netns $pc type veth peer name veth-dev netns $dev
+ip -n $pc addr add 10.77.0.1/24 dev veth-pc
+for address in $(awk -F'|' '!/^#/ && NF >= 4 { print $4 }' "$here/DeviceStandIn/devices.txt"); do
+    ip -n $dev addr add "$address/24" dev veth-dev
+done
+ip -n $pc link set veth-pc up
+ip -n $dev link set veth-dev up
+
+ip netns exec $dev mono "$here/DeviceStandIn/bin/Debug/net48/DeviceStandIn.exe" "$here/DeviceStandIn/devices.txt" &
+standin=$!
+tries=0
+until ip netns exec $dev ss -Huln 'sport = :4050' | grep -q .; do
+    tries=$((tries + 1))
+    [ $tries -lt 100 ] || { echo "netns.sh: the device stand-in did not start" >&2; exit 1; }
+    sleep 0.1
+done
+set +e
+ip netns exec $pc "$@"

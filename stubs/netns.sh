@@ -8,16 +8,17 @@
 here=$(cd "$(dirname "$0")" && pwd)
 pc=ipsearch-pc
 dev=ipsearch-dev
-standin=
 
 cleanup() {
-    [ -n "$standin" ] && kill "$standin" 2>/dev/null
-    ip netns del $pc 2>/dev/null
-    ip netns del $dev 2>/dev/null
+    for ns in $pc $dev; do
+        ip netns pids $ns 2>/dev/null | xargs -r kill 2>/dev/null
+        ip netns del $ns 2>/dev/null
+    done
     return 0
 }
 cleanup
 trap cleanup EXIT
+trap 'exit 1' INT TERM
 set -e
 for ns in $pc $dev; do
     ip netns add $ns
@@ -33,7 +34,6 @@ ip -n $pc link set veth-pc up
 ip -n $dev link set veth-dev up
 
 ip netns exec $dev mono "$here/DeviceStandIn/bin/Debug/net48/DeviceStandIn.exe" "$here/DeviceStandIn/devices.txt" &
-standin=$!
 tries=0
 until ip netns exec $dev ss -Huln 'sport = :4050' | grep -q .; do
     tries=$((tries + 1))

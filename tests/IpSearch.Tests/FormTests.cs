@@ -98,12 +98,12 @@ namespace IpSearch.Tests
             using (IpSearch form = OpenLoaded())
             {
                 DataGridView dg = Field<DataGridView>(form, "dg");
-                MouseEventArgs mouse = new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0);
+                DataGridViewCellMouseEventArgs header = new DataGridViewCellMouseEventArgs(dg.Columns["Ip Address"].Index, -1, 0, 0, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
 
-                Raise(dg, "OnColumnHeaderMouseClick", new DataGridViewCellMouseEventArgs(dg.Columns["Ip Address"].Index, -1, 0, 0, mouse));
+                Raise(dg, "OnColumnHeaderMouseClick", header);
                 Assert.Equal(new[] { "10.77.0.66", "10.77.0.100" }, Addresses(dg));
 
-                Raise(dg, "OnColumnHeaderMouseClick", new DataGridViewCellMouseEventArgs(dg.Columns["Ip Address"].Index, -1, 0, 0, mouse));
+                Raise(dg, "OnColumnHeaderMouseClick", header);
                 Assert.Equal(new[] { "10.77.0.100", "10.77.0.66" }, Addresses(dg));
             }
         }

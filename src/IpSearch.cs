@@ -60,8 +60,6 @@ namespace IpSearch
             BindTxt();
             ReadPCInfo();
             btn_Refresh_Click(null, null);
-            // IpLastNum exists only once BindTxt has bound the table, so it is hidden after that.
-            dg.Columns["IpLastNum"].Visible = false;
         }
 
 
@@ -134,6 +132,14 @@ namespace IpSearch
                 }
                 else
                 {
+                    // STOP ends the running scan, and detaches its Bind, which the aborted Send can
+                    // no longer do.
+                    if (thread != null && thread.IsAlive)
+                    {
+                        thread.Abort();
+                        thread.Join();
+                        treatment.eventHandler -= Bind;
+                    }
                     pic.Visible = false;
                     btn_Update.Enabled = true;
                     btn_Exit.Enabled = true;
@@ -200,27 +206,30 @@ namespace IpSearch
 
         void btn_Update_Click(object sender, EventArgs e)
         {
+            // The boxes and the title are read here, on the UI thread that owns them.
+            Treatment.Terminal terminal = new Treatment.Terminal
+            {
+                IPAddress = txt_Ip1.Text.Trim() + "." + txt_Ip2.Text.Trim() + "." + txt_Ip3.Text.Trim() + "." + txt_Ip4.Text.Trim(),
+                SubnetMask = txt_Mask1.Text.Trim() + "." + txt_Mask2.Text.Trim() + "." + txt_Mask3.Text.Trim() + "." + txt_Mask4.Text.Trim(),
+                Gateway = txt_Gate1.Text.Trim() + "." + txt_Gate2.Text.Trim() + "." + txt_Gate3.Text.Trim() + "." + txt_Gate4.Text.Trim(),
+                MAC = txt_MAddress1.Text.Trim()
+            };
+            string title = this.Text;
             thd = new Thread(delegate()
             {
-                Treatment.Terminal terminal = new Treatment.Terminal
-                {
-                    IPAddress = txt_Ip1.Text.Trim() + "." + txt_Ip2.Text.Trim() + "." + txt_Ip3.Text.Trim() + "." + txt_Ip4.Text.Trim(),
-                    SubnetMask = txt_Mask1.Text.Trim() + "." + txt_Mask2.Text.Trim() + "." + txt_Mask3.Text.Trim() + "." + txt_Mask4.Text.Trim(),
-                    Gateway = txt_Gate1.Text.Trim() + "." + txt_Gate2.Text.Trim() + "." + txt_Gate3.Text.Trim() + "." + txt_Gate4.Text.Trim(),
-                    MAC = txt_MAddress1.Text.Trim()
-                };
                 // The terminal carries the edited values, and this.Ip picks the device as it was
                 // found. Ip stays null until a row has been clicked.
                 bool flage = treatment.SetTerminalInfo(terminal, this.Ip, 200,localIp);
                 if (flage)
                 {
-                    MessageBox.Show("Success ! Please Refresh Again After 5  Seconds !", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                    MessageBox.Show("Success ! Please Refresh Again After 5  Seconds !", title, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 }
                 else
                 {
-                    MessageBox.Show("Fail !", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                    MessageBox.Show("Fail !", title, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 }
-                thd.Abort();
+                // Aborts this thread, not thd, which a later Alter may already have replaced.
+                Thread.CurrentThread.Abort();
             });
             if (thd != null && !thd.IsAlive)
             {
@@ -368,6 +377,8 @@ namespace IpSearch
             dt.Columns.Add("IpLastNum");
 
             dg.DataSource = dt;
+            // Binding rebuilds the columns, so IpLastNum is hidden again after each one.
+            dg.Columns["IpLastNum"].Visible = false;
             if (!string.IsNullOrEmpty(subNet))
             {
                 for (int i = 0; i <= 512; i++)
@@ -431,6 +442,7 @@ namespace IpSearch
             sourceClone.DefaultView.Sort = (headValue == "Ip Address" ? "IpLastNum" : headValue) + " " + headText;
             // The grid now shows the clone, so the next click clones from this table.
             dg.DataSource = sourceClone;
+            dg.Columns["IpLastNum"].Visible = false;
         }
 
         void pic_VisibleChanged(object sender, EventArgs e)
@@ -454,25 +466,20 @@ namespace IpSearch
                     string ips = null;
                     string key = ni.Name;
 
-                    try
+                    // Takes the adapter's first IPv4 address, the kind that scans and Alter bind
+                    // to; an adapter without one is not listed.
+                    foreach (UnicastIPAddressInformation address in ni.GetIPProperties().UnicastAddresses)
                     {
-                        // Tries unicast address 1, then 0, then 2. If the last attempt throws, the
-                        // exception leaves this method.
-                        ips = ni.GetIPProperties().UnicastAddresses[1].Address.ToString();
-                    }
-                    catch (Exception)
-                    {
-                        try
+                        if (ips == null && address.Address.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork)
                         {
-                            ips = ni.GetIPProperties().UnicastAddresses[0].Address.ToString();
-                        }
-                        catch (Exception)
-                        {
-                            ips = ni.GetIPProperties().UnicastAddresses[2].Address.ToString();
+                            ips = address.Address.ToString();
                         }
                     }
 
-                    dic.Add(key, ips);
+                    if (ips != null)
+                    {
+                        dic.Add(key, ips);
+                    }
                 }
             }
 

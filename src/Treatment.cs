@@ -157,6 +157,12 @@ namespace IpSearch
                     // _ipepoint is overwritten with each sender's endpoint here. The query is sent
                     // only once, so this does not change where it went.
                     Byte[] receiveBytes = _ucReceive.Receive(ref _ipepoint);
+                    // A reply too short to hold every field is skipped, so the devices that
+                    // answer after it are still listed.
+                    if (receiveBytes.Length < (int)recieveDataState.mip + 4)
+                    {
+                        continue;
+                    }
                     int i = 0;
                     String ipaddress = "";
                     String sipaddress = "";
@@ -278,8 +284,7 @@ namespace IpSearch
             }
             catch (Exception ex)
             {
-                
-                
+                _ucReceive.Close();
             }
             
         }
@@ -293,10 +298,11 @@ namespace IpSearch
         public bool SetTerminalInfo(Terminal terminal, string cIP, int nTime,string localIp)
         {
             bool bSuccess=false;
+            UdpClient _ucReceive = null;
 
             try
             {
-                UdpClient _ucReceive = new UdpClient();
+                _ucReceive = new UdpClient();
 
                 int _time = 0;
 
@@ -371,7 +377,9 @@ namespace IpSearch
             }
             catch (Exception ex)
             {
-                
+                // Closes the socket on any failure too, such as a bad address field or a bind error.
+                if (_ucReceive != null)
+                    _ucReceive.Close();
             }
             return bSuccess;
         }

@@ -1,9 +1,10 @@
 #!/bin/sh
 # Stand-in network for the program and its tests: two network namespaces joined by a veth pair,
 # a PC side (10.77.0.1/24) and a device side that holds the addresses of the devices in
-# DeviceStandIn/devices.txt (all in 10.77.0.0/24) and runs the device stand-in there. IPv6 is
-# off, so each adapter holds one IPv4 address. The given command runs on the PC side, so nothing
-# it sends reaches a real network; both namespaces are removed afterwards.
+# DeviceStandIn/devices.txt (all in 10.77.0.0/24) and runs the device stand-in there. Like a real
+# PC's adapter, the PC side also holds IPv6 addresses (fd77::1 and a link-local one). The given
+# command runs on the PC side, so nothing it sends reaches a real network; both namespaces are
+# removed afterwards.
 # Usage, as root, once stubs/DeviceStandIn is built: stubs/netns.sh COMMAND [ARGUMENT...]
 here=$(cd "$(dirname "$0")" && pwd)
 pc=ipsearch-pc
@@ -22,11 +23,11 @@ trap 'exit 1' INT TERM
 set -e
 for ns in $pc $dev; do
     ip netns add $ns
-    ip netns exec $ns sysctl -qw net.ipv6.conf.all.disable_ipv6=1 net.ipv6.conf.default.disable_ipv6=1
     ip -n $ns link set lo up
 done
 ip link add veth-pc netns $pc type veth peer name veth-dev netns $dev
 ip -n $pc addr add 10.77.0.1/24 dev veth-pc
+ip -n $pc addr add fd77::1/64 dev veth-pc nodad
 for address in $(awk -F'|' '!/^#/ && NF >= 4 { print $4 }' "$here/DeviceStandIn/devices.txt"); do
     ip -n $dev addr add "$address/24" dev veth-dev
 done

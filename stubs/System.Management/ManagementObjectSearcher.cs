@@ -5,7 +5,9 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Net;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
 
@@ -42,12 +44,23 @@ namespace System.Management
                 adapter.properties["Description"] = ni.Description;
                 adapter.properties["IPAddress"] = addresses.Select(a => a.Address.ToString()).ToArray();
                 // WMI gives a dotted mask for IPv4 and a prefix length for IPv6.
-                adapter.properties["IPSubnet"] = addresses.Select(a => a.Address.AddressFamily == AddressFamily.InterNetwork ? a.IPv4Mask.ToString() : a.PrefixLength.ToString()).ToArray();
+                adapter.properties["IPSubnet"] = addresses.Select(a => a.Address.AddressFamily == AddressFamily.InterNetwork ? a.IPv4Mask.ToString() : PrefixLength(a.Address)).ToArray();
                 adapter.properties["DefaultIPGateway"] = gateways.Length > 0 ? gateways : null;
                 adapter.properties["MACAddress"] = mac.Length > 0 ? string.Join(":", mac.Select(b => b.ToString("X2"))) : null;
                 adapters.Add(adapter);
             }
             return new ManagementObjectCollection(adapters);
+        }
+
+        /// <summary>
+        /// Mono gives no IPv6 prefix length, so it is read from Linux's /proc/net/if_inet6: the
+        /// address in hex, then the interface index and the prefix length in hex.
+        /// </summary>
+        private static string PrefixLength(IPAddress address)
+        {
+            string hex = string.Concat(address.GetAddressBytes().Select(b => b.ToString("x2")));
+            string[] line = File.ReadAllLines("/proc/net/if_inet6").Select(l => l.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)).FirstOrDefault(f => f[0] == hex);
+            return line != null ? Convert.ToInt32(line[2], 16).ToString() : "";
         }
     }
 

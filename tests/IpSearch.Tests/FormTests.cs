@@ -43,7 +43,7 @@ namespace IpSearch.Tests
             {
                 Application.DoEvents();
                 Thread.Sleep(20);
-            } while ((Field<Thread>(form, "thread") == null || Field<Button>(form, "btn_Refresh").Text == "STOP") && watch.ElapsedMilliseconds < 10000);
+            } while ((Field<Thread>(form, "thread") == null || Field<Thread>(form, "thread").IsAlive) && watch.ElapsedMilliseconds < 10000);
             return form;
         }
 
@@ -64,6 +64,21 @@ namespace IpSearch.Tests
             {
                 Assert.Equal("10.77.0.1", Field<string>(form, "localIp"));
                 Assert.Equal(new[] { "10.77.0.100", "10.77.0.66" }, Addresses(Field<DataGridView>(form, "dg")).OrderBy(a => a));
+            }
+        }
+
+        [Fact]
+        public void StopEndsTheRunningScan()
+        {
+            using (IpSearch form = OpenLoaded())
+            {
+                Button refresh = Field<Button>(form, "btn_Refresh");
+                refresh.PerformClick();
+                Assert.Equal("STOP", refresh.Text);
+
+                refresh.PerformClick();
+                Assert.Equal("Refresh", refresh.Text);
+                Assert.False(Field<Thread>(form, "thread").IsAlive);
             }
         }
 

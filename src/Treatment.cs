@@ -23,7 +23,7 @@ namespace IpSearch
         /// 84, 88 and 92, hardware address 6 bytes at 96 and a further 4-byte address at 102, so a
         /// reply must hold at least 106 bytes.
         /// </summary>
-        private enum recieveDataState
+        private enum ReceiveDataOffset
         {
             dev_name = 20,
             dev_location = 36,
@@ -110,9 +110,9 @@ namespace IpSearch
         {
             UdpClient _ucReceive = new UdpClient();
 
-            IPAddress _boadcast = string.IsNullOrEmpty(cIP) ? IPAddress.Broadcast : IPAddress.Parse(cIP);
+            IPAddress _broadcast = string.IsNullOrEmpty(cIP) ? IPAddress.Broadcast : IPAddress.Parse(cIP);
 
-            IPEndPoint _ipepoint = new IPEndPoint(_boadcast, iPort);
+            IPEndPoint _ipepoint = new IPEndPoint(_broadcast, iPort);
             IPEndPoint _localpoint = null;
 
             // Query layout: the ASCII tag fills bytes 0-15 and the tag's remaining two characters
@@ -131,7 +131,7 @@ namespace IpSearch
                     // the outgoing interface.
                     _localpoint = new IPEndPoint(IPAddress.Parse(localIp), 0);
                 }
-                catch(Exception ex)
+                catch (Exception)
                 {
                     _localpoint = null;
                 }
@@ -159,13 +159,13 @@ namespace IpSearch
                     Byte[] receiveBytes = _ucReceive.Receive(ref _ipepoint);
                     // A reply too short to hold every field is skipped, so the devices that
                     // answer after it are still listed.
-                    if (receiveBytes.Length < (int)recieveDataState.mip + 4)
+                    if (receiveBytes.Length < (int)ReceiveDataOffset.mip + 4)
                     {
                         continue;
                     }
                     int i = 0;
                     String ipaddress = "";
-                    String sipaddress = "";
+                    String subnetmask = "";
                     String gateway = "";
                     string mac = "";
                     string mip = "";
@@ -173,11 +173,11 @@ namespace IpSearch
                     // Hardware address text is six uppercase two-digit hex bytes separated by
                     // single spaces, for example "00 1A 2B 3C 4D 5E"; SetTerminalInfo splits on
                     // that space.
-                    i = (int)recieveDataState.mac_addr;
-                    while (i <= ((int)recieveDataState.mac_addr + 5))
+                    i = (int)ReceiveDataOffset.mac_addr;
+                    while (i <= ((int)ReceiveDataOffset.mac_addr + 5))
                     {
                         mac += (Convert.ToString(receiveBytes[i],16)).PadLeft(2,'0') + " ";
-                        if (i == ((int)recieveDataState.mac_addr + 5))
+                        if (i == ((int)ReceiveDataOffset.mac_addr + 5))
                             mac = mac.Trim().ToUpper();
                         i++;
                     }
@@ -197,66 +197,66 @@ namespace IpSearch
                         continue;
                     }
                     
-                    i = (int)recieveDataState.ip_addr;
-                    while (i <= ((int)recieveDataState.ip_addr + 3))
+                    i = (int)ReceiveDataOffset.ip_addr;
+                    while (i <= ((int)ReceiveDataOffset.ip_addr + 3))
                     {
                         ipaddress += receiveBytes[i].ToString().Trim() + ".";
-                        if (i == ((int)recieveDataState.ip_addr + 3)) 
+                        if (i == ((int)ReceiveDataOffset.ip_addr + 3)) 
                         { 
                             ipaddress = ipaddress.TrimEnd('.'); 
                         }
                         i++;
                     }
                     byte[] _devicename = new byte[16];
-                    i = (int)recieveDataState.dev_name;
-                    while (i <= ((int)recieveDataState.dev_name + 15))
+                    i = (int)ReceiveDataOffset.dev_name;
+                    while (i <= ((int)ReceiveDataOffset.dev_name + 15))
                     {
-                        _devicename[i - (int)recieveDataState.dev_name] = receiveBytes[i];
+                        _devicename[i - (int)ReceiveDataOffset.dev_name] = receiveBytes[i];
                         i++;
                     }
 
                     byte[] _devicelocation = new byte[16];
-                    i = (int)recieveDataState.dev_location;
-                    while (i <= ((int)recieveDataState.dev_location + 15))
+                    i = (int)ReceiveDataOffset.dev_location;
+                    while (i <= ((int)ReceiveDataOffset.dev_location + 15))
                     {
-                        _devicelocation[i - (int)recieveDataState.dev_location] = receiveBytes[i];
+                        _devicelocation[i - (int)ReceiveDataOffset.dev_location] = receiveBytes[i];
                         i++;
                     }
 
                     byte[] _devicemodel = new byte[32];
-                    i = (int)recieveDataState.dev_model;
-                    while (i <= ((int)recieveDataState.dev_model + 31))
+                    i = (int)ReceiveDataOffset.dev_model;
+                    while (i <= ((int)ReceiveDataOffset.dev_model + 31))
                     {
-                        _devicemodel[i - (int)recieveDataState.dev_model] = receiveBytes[i];
+                        _devicemodel[i - (int)ReceiveDataOffset.dev_model] = receiveBytes[i];
                         i++;
                     }
 
-                    i = (int)recieveDataState.subnet_mask;
-                    while (i <= ((int)recieveDataState.subnet_mask + 3))
+                    i = (int)ReceiveDataOffset.subnet_mask;
+                    while (i <= ((int)ReceiveDataOffset.subnet_mask + 3))
                     {
-                        sipaddress += receiveBytes[i].ToString().Trim() + ".";
-                        if (i == ((int)recieveDataState.subnet_mask + 3))
+                        subnetmask += receiveBytes[i].ToString().Trim() + ".";
+                        if (i == ((int)ReceiveDataOffset.subnet_mask + 3))
                         {
-                            sipaddress = sipaddress.TrimEnd('.');
+                            subnetmask = subnetmask.TrimEnd('.');
                         }
                         i++;
                     }
-                    i = (int)recieveDataState.gateway;
-                    while (i <= ((int)recieveDataState.gateway + 3))
+                    i = (int)ReceiveDataOffset.gateway;
+                    while (i <= ((int)ReceiveDataOffset.gateway + 3))
                     {
                         gateway += receiveBytes[i].ToString().Trim() + ".";
-                        if (i == ((int)recieveDataState.gateway + 3))
+                        if (i == ((int)ReceiveDataOffset.gateway + 3))
                         {
                             gateway = gateway.TrimEnd('.');
                         }
                         i++;
                     }
 
-                    i = (int)recieveDataState.mip;
-                    while (i <= ((int)recieveDataState.mip + 3))
+                    i = (int)ReceiveDataOffset.mip;
+                    while (i <= ((int)ReceiveDataOffset.mip + 3))
                     {
                         mip += receiveBytes[i].ToString().Trim() + ".";
-                        if (i == ((int)recieveDataState.mip + 3))
+                        if (i == ((int)ReceiveDataOffset.mip + 3))
                         {
                             // Trim removes dots at both ends, unlike the other addresses, which
                             // use TrimEnd; with four numbers only the trailing dot exists, so the
@@ -273,7 +273,7 @@ namespace IpSearch
                     _terminal.IPAddress = ipaddress;
                     _terminal.MAC = mac;
                     _terminal.MIP = mip;
-                    _terminal.SubnetMask = sipaddress;
+                    _terminal.SubnetMask = subnetmask;
                     listTerminal.Add(_terminal);
                     if (eventHandler != null)
                     {
@@ -282,7 +282,7 @@ namespace IpSearch
                 }
                 _ucReceive.Close();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 _ucReceive.Close();
             }
@@ -306,7 +306,7 @@ namespace IpSearch
 
                 int _time = 0;
 
-                IPEndPoint _ipepoint1 = new IPEndPoint(IPAddress.Broadcast, iPort);
+                IPEndPoint _ipepoint = new IPEndPoint(IPAddress.Broadcast, iPort);
                 IPEndPoint _localpoint = new IPEndPoint(IPAddress.Parse(localIp), 0);
                 // Request layout: tag and command in bytes 0-19, hardware address at 20-25,
                 // address at 26-29, mask at 30-33, gateway at 34-37.
@@ -318,9 +318,9 @@ namespace IpSearch
                 // Expects MAC in the space-separated hex form built during discovery; another form
                 // throws and ends in false.
                 string[] mac = terminal.MAC.Split(' ');
-                _sp[20] = ChanageHexToInt(mac[0]); _sp[21] = ChanageHexToInt(mac[1]);
-                _sp[22] = ChanageHexToInt(mac[2]); _sp[23] = ChanageHexToInt(mac[3]);
-                _sp[24] = ChanageHexToInt(mac[4]); _sp[25] = ChanageHexToInt(mac[5]);
+                _sp[20] = ChangeHexToByte(mac[0]); _sp[21] = ChangeHexToByte(mac[1]);
+                _sp[22] = ChangeHexToByte(mac[2]); _sp[23] = ChangeHexToByte(mac[3]);
+                _sp[24] = ChangeHexToByte(mac[4]); _sp[25] = ChangeHexToByte(mac[5]);
                 string[] strIP = terminal.IPAddress.Split('.');
                 _sp[26] = Convert.ToByte(strIP[0]);
                 _sp[27] = Convert.ToByte(strIP[1]);
@@ -343,7 +343,7 @@ namespace IpSearch
                     _ucReceive.Client.ReceiveBufferSize = 128000;
                     _ucReceive.Client.SendTimeout = nTime;
                     _ucReceive.Client.Bind(_localpoint);//局域网
-                    _ucReceive.Send(_sp, _sp.Length, _ipepoint1);
+                    _ucReceive.Send(_sp, _sp.Length, _ipepoint);
                     // Sleep(1) usually lasts longer than a millisecond on Windows, so the real
                     // wait is at least nTime milliseconds and often more.
                     while (_time<nTime)
@@ -355,7 +355,7 @@ namespace IpSearch
                     // Only the last datagram read is checked; earlier replies are discarded.
                     while (_ucReceive.Available > 0)
                     {
-                        receiveBytes = _ucReceive.Receive(ref _ipepoint1);
+                        receiveBytes = _ucReceive.Receive(ref _ipepoint);
                     }
                     if (receiveBytes != null)
                     {
@@ -375,7 +375,7 @@ namespace IpSearch
                     throw ex;
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 // Closes the socket on any failure too, such as a bad address field or a bind error.
                 if (_ucReceive != null)
@@ -396,9 +396,7 @@ namespace IpSearch
 
             foreach (var cc in c)
             {
-                int ints = Convert.ToInt32(cc);
-
-                bts[i] = Convert.ToByte(ints);
+                bts[i] = Convert.ToByte(cc);
                 i++;
             }
         }
@@ -451,8 +449,7 @@ namespace IpSearch
         /// <returns></returns>
         private static string ChangeBytesToStr(byte[] byt)
         {
-            string hex = BitConverter.ToString(byt).Replace("-", "").ToString();
-            return hex;
+            return BitConverter.ToString(byt).Replace("-", "");
         }
 
         /// <summary>
@@ -460,7 +457,7 @@ namespace IpSearch
         /// </summary>
         /// <param name="byt"></param>
         /// <returns></returns>
-        private static byte ChanageHexToInt(string byt)
+        private static byte ChangeHexToByte(string byt)
         {
             return (byte)Convert.ToInt32(byt, 16);
         }

@@ -27,21 +27,21 @@ namespace IpSearch
 
 		private Thread thread = null;
 
-		private Thread thd = null;
+		private Thread updateThread = null;
 
 		private string localIp = null;
 
 
 		Treatment treatment = new Treatment();
-		string headText = "desc";
+		string sortOrder = "desc";
 
         /// <summary>
         /// These delegate types carry calls from the worker threads onto the UI thread through
         /// Invoke.
         /// </summary>
-        delegate void EventHandller(Treatment.Terminal terminal);
+        delegate void AddTerminal(Treatment.Terminal terminal);
         delegate void ClearDg();
-        delegate void SetLabValue();
+        delegate void SetIdle();
 
         public IpSearch()
 		{
@@ -57,7 +57,7 @@ namespace IpSearch
             // Runs first so the adapter list has set localIp before the initial scan further down
             // uses it.
             BindNet();
-            BindTxt();
+            BindDg();
             ReadPCInfo();
             btn_Refresh_Click(null, null);
         }
@@ -106,14 +106,14 @@ namespace IpSearch
                         }
                     }
                     // Starts true so a null or empty subNet skips address validation.
-                    bool checkFlage = true;
+                    bool isValid = true;
 
                     if (!string.IsNullOrEmpty(subNet))
                     {
-                        checkFlage = treatment.IsValidIP(subNet);
+                        isValid = treatment.IsValidIP(subNet);
                     }
 
-                    if (!checkFlage)
+                    if (!isValid)
                     {
                         MessageBox.Show("IP Address input Fail!", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                         pic.Visible = false;
@@ -145,10 +145,10 @@ namespace IpSearch
                     btn_Exit.Enabled = true;
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 // On any error the controls return to their idle state.
-                lblValue();
+                SetControlsIdle();
             }
             finally
             {
@@ -182,11 +182,11 @@ namespace IpSearch
             txt_Mask4.Text = subShard[3];
 
             string gateway = dg.Rows[rowIndex].Cells["Gateway"].Value.ToString();
-            string[] gateSurd = gateway.Split('.');
-            txt_Gate1.Text = gateSurd[0];
-            txt_Gate2.Text = gateSurd[1];
-            txt_Gate3.Text = gateSurd[2];
-            txt_Gate4.Text = gateSurd[3];
+            string[] gateShard = gateway.Split('.');
+            txt_Gate1.Text = gateShard[0];
+            txt_Gate2.Text = gateShard[1];
+            txt_Gate3.Text = gateShard[2];
+            txt_Gate4.Text = gateShard[3];
 
 
             txt_MAddress1.Text = dg.Rows[rowIndex].Cells["MAC Address"].Value.ToString();
@@ -215,12 +215,12 @@ namespace IpSearch
                 MAC = txt_MAddress1.Text.Trim()
             };
             string title = this.Text;
-            thd = new Thread(delegate()
+            updateThread = new Thread(delegate()
             {
                 // The terminal carries the edited values, and this.Ip picks the device as it was
                 // found. Ip stays null until a row has been clicked.
-                bool flage = treatment.SetTerminalInfo(terminal, this.Ip, 200,localIp);
-                if (flage)
+                bool success = treatment.SetTerminalInfo(terminal, this.Ip, 200,localIp);
+                if (success)
                 {
                     MessageBox.Show("Success ! Please Refresh Again After 5  Seconds !", title, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 }
@@ -228,12 +228,13 @@ namespace IpSearch
                 {
                     MessageBox.Show("Fail !", title, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 }
-                // Aborts this thread, not thd, which a later Alter may already have replaced.
+                // Aborts this thread, not updateThread, which a later Alter may already have
+                // replaced.
                 Thread.CurrentThread.Abort();
             });
-            if (thd != null && !thd.IsAlive)
+            if (updateThread != null && !updateThread.IsAlive)
             {
-                thd.Start();
+                updateThread.Start();
             }
         }
 
@@ -255,7 +256,7 @@ namespace IpSearch
             }
         }
 
-        void lblValue()
+        void SetControlsIdle()
         {
             btn_Refresh.Text = "Refresh";
             pic.Visible = false;
@@ -267,22 +268,21 @@ namespace IpSearch
         {
             // Runs on the worker thread, so the grid is replaced through Invoke on the UI thread
             // before any results arrive.
-            this.Invoke(new ClearDg(BindTxt));
+            this.Invoke(new ClearDg(BindDg));
             // Bind is attached only for this one scan, so handlers do not build up across repeated
             // scans.
             treatment.eventHandler += Bind;
             treatment.TakeIPWithBroadcast(subNet, 10000, localIp);
             treatment.eventHandler -= Bind;
-            this.Invoke(new SetLabValue(lblValue));
+            this.Invoke(new SetIdle(SetControlsIdle));
             thread.Abort();
         }
 
         void Bind(Treatment.Terminal terminal)
         {
-            EventHandller eventHandller = new EventHandller(AddRowToDg);
             // Invoke blocks the scan until the row is added on the UI thread, which owns the bound
             // DataTable.
-            this.Invoke(eventHandller, terminal);
+            this.Invoke(new AddTerminal(AddRowToDg), terminal);
         }
 
         void AddRowToDg(Treatment.Terminal terminal)
@@ -346,15 +346,10 @@ namespace IpSearch
             {
 
             }
-            finally
-            {
-
-            }
         }
 
-        void BindDll()
+        void BindDdl()
         {
-            Dictionary<int, int> dic = new Dictionary<int, int>();
             for (int i = 200; i <= 30000; i += 200)
             {
                 ddl_Time.Items.Add(i + " ms");
@@ -362,7 +357,7 @@ namespace IpSearch
             ddl_Time.SelectedIndex = 0;
         }
 
-        void BindTxt()
+        void BindDg()
         {
             // A new table replaces the previous results on each scan. Its column names must match
             // those used by AddRowToDg, dg_CellClick and the sort.
@@ -381,7 +376,7 @@ namespace IpSearch
             dg.Columns["IpLastNum"].Visible = false;
             if (!string.IsNullOrEmpty(subNet))
             {
-                for (int i = 0; i <= 512; i++)
+                for (int i = 0; i <= progressBar1.Maximum; i++)
                 {
                     progressBar1.Value = i;
                 }
@@ -402,9 +397,8 @@ namespace IpSearch
                 string ipAddress = null;
                 if (dg.Rows.Count > 0)
                 {
-                    // Column 3 is "Ip Address" by its position in BindTxt. When there is no
-                    // current row, the exception is swallowed and nothing opens.
-                    ipAddress = dg.Rows[dg.CurrentRow.Index].Cells[3].Value.ToString();
+                    // When there is no current row, the exception is swallowed and nothing opens.
+                    ipAddress = dg.Rows[dg.CurrentRow.Index].Cells["Ip Address"].Value.ToString();
                 }
                 string path = @"http://{0}/";
                 path = string.Format(path, ipAddress);
@@ -425,13 +419,13 @@ namespace IpSearch
                 return;
             }
             // Starts at "desc", so the first click sorts ascending and later clicks alternate.
-            headText = headText == "desc" ? "asc" : (headText == "asc" ? "desc" : headText);
+            sortOrder = sortOrder == "desc" ? "asc" : (sortOrder == "asc" ? "desc" : sortOrder);
             DataTable source = (DataTable)dg.DataSource;
             DataTable sourceClone = source.Clone();
             // The column type must change before any row is copied in, since a DataColumn's type
             // cannot change once it holds data. As Int32 the last octet sorts numerically: 66
             // comes before 100, where text order would put "100" first.
-            sourceClone.Columns["IpLastNum"].DataType = Type.GetType("System.Int32");
+            sourceClone.Columns["IpLastNum"].DataType = typeof(int);
             for (int i = 0; i < source.Rows.Count; i++)
             {
                 sourceClone.Rows.Add(source.Rows[i].ItemArray);
@@ -439,7 +433,7 @@ namespace IpSearch
 
             // Only the last octet is compared, so rows from different subnets interleave. Since
             // headValue is always "Ip Address" here, the key is always IpLastNum.
-            sourceClone.DefaultView.Sort = (headValue == "Ip Address" ? "IpLastNum" : headValue) + " " + headText;
+            sourceClone.DefaultView.Sort = (headValue == "Ip Address" ? "IpLastNum" : headValue) + " " + sortOrder;
             // The grid now shows the clone, so the next click clones from this table.
             dg.DataSource = sourceClone;
             dg.Columns["IpLastNum"].Visible = false;
@@ -505,7 +499,7 @@ namespace IpSearch
                 if (cb_Network.SelectedValue != null)
                     localIp = cb_Network.SelectedValue.ToString();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 
             }

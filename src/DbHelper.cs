@@ -26,9 +26,9 @@ namespace IpSearch
 
             OleDbDataAdapter adapterOle = new OleDbDataAdapter(strCmd, connOleDb);
 
-            OleDbCommandBuilder oleDbBulBld = new OleDbCommandBuilder(adapterOle);
+            OleDbCommandBuilder oleDbCmdBuilder = new OleDbCommandBuilder(adapterOle);
 
-            adapterOle.InsertCommand = oleDbBulBld.GetInsertCommand();
+            adapterOle.InsertCommand = oleDbCmdBuilder.GetInsertCommand();
 
             adapterOle.Fill(ds, "log");
 
